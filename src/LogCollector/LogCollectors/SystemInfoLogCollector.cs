@@ -23,7 +23,7 @@ namespace Lleap.Common.Logger.LogCollector.LogCollectors
             }
 
             var configuration = new Configuration(
-                "LLEAP", string.Empty, LoggingLevel.DEBUG, true, 100, true, 5, false,true, [], Constants.TEMP_DIRECTORY_FOR_LOG_COLLECTOR, filename:"WMI_system"
+                "LLEAP", string.Empty, LoggingLevel.DEBUG, true, 100, true, 5, false,true, [], Constants.TEMP_DIRECTORY_FOR_LOG_COLLECTOR, fileName:"WMI_system"
             );
             var logger = LoggerFactory.Logger(configuration);
 
