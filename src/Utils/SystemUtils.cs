@@ -98,10 +98,11 @@ namespace Lleap.Common.Logger.Utils
                 CreateDirectory(targetDir);
             }
 
-            // Both paths lose leading and trailing separators so the Contains and Replace below
-            // compare like with like, e.g. "C:\Logs\" becomes "C:\Logs".
-            sourceDir = sourceDir.Trim(Path.DirectorySeparatorChar);
-            targetDir = targetDir.Trim(Path.DirectorySeparatorChar);
+            // Both paths lose a trailing separator so the Contains and Replace below compare like
+            // with like, e.g. "C:\Logs\" becomes "C:\Logs"; a leading one stays, so absolute paths
+            // stay absolute.
+            sourceDir = sourceDir.TrimEnd(Path.DirectorySeparatorChar);
+            targetDir = targetDir.TrimEnd(Path.DirectorySeparatorChar);
 
             // When the target lies inside the source, only top-level files are taken, so the
             // target's own contents are not copied into themselves.
