@@ -123,7 +123,7 @@ namespace Lleap.Common.Logger.LogCollector
       SystemUtils.DeleteDirectory(Constants.TEMP_DIRECTORY_FOR_GATHERING_LOGS);
       SystemUtils.DeleteDirectory(Constants.TEMP_DIRECTORY_FOR_LOG_COLLECTOR);
       if (openExplorerWhenDone)
-        SystemUtils.OpenFileExplorer(Path.GetDirectoryName(Path.GetDirectoryName(destination)));
+        SystemUtils.OpenFileExplorer(Path.GetDirectoryName(destination));
     }
 
     public void ReduceLogSize(string pathToLogs, long maxFileSize)
@@ -152,15 +152,15 @@ namespace Lleap.Common.Logger.LogCollector
     private void CollectLogsAsync(List<LogType> logTypes)
     {
       var tasks = new List<Task>();
-      foreach (var logType in logTypes)
+      // A type listed twice runs once, so parallel collectors never write into the same folder.
+      foreach (var logType in logTypes.Distinct())
       {
-        // Each type gets a subfolder named after the enum value, so parallel collectors never
-        // write into the same folder.
+        // Each type gets a subfolder named after the enum value.
         var logCollectorFolder = Path.Combine(Constants.TEMP_DIRECTORY_FOR_GATHERING_LOGS, logType.ToString());
         SystemUtils.CreateDirectory(logCollectorFolder, false);
 
         // A log type that GetLogCollectors skipped is not in the dictionary, so this lookup throws
-        // inside the task.
+        // inside the task; the failure is logged once all tasks are done, and zipping goes on.
         var task = Task.Run(() => logCollectors[logType].CollectLogs(logCollectorFolder));
 
         tasks.Add(task);
@@ -168,10 +168,17 @@ namespace Lleap.Common.Logger.LogCollector
 
       // Waits at most 180000 ms, that is three minutes; tasks still running after that keep going
       // while zipping starts.
-      var waitAllTasks =
-        Task.WaitAll(tasks.ToArray(), 180000);
-      if (!waitAllTasks)
-        Logger.Warn($"Failed to complete tasks in {180000}");
+      try
+      {
+        var waitAllTasks =
+          Task.WaitAll(tasks.ToArray(), 180000);
+        if (!waitAllTasks)
+          Logger.Warn($"Failed to complete tasks in {180000}");
+      }
+      catch (AggregateException e)
+      {
+        Logger.Error($"Error Generating Logs: {e}");
+      }
     }
 
     private void CollectLogsSync(List<LogType> logTypes)

@@ -58,7 +58,7 @@ namespace Lleap.Common.Logger.Models
             this.OverwriteLog = overwriteLog;
             // The default name comes from local time at construction, so each instance names a new
             // file unless fileName is given.
-            this.FileName = fileName ?? "Log-" + DateTime.Now.ToString("yyyyMMddThhmmssZzz") + ".json";
+            this.FileName = fileName ?? "Log-" + DateTime.Now.ToString("yyyyMMddTHHmmssZzz") + ".json";
         }
 
         /// <summary>
@@ -74,11 +74,11 @@ namespace Lleap.Common.Logger.Models
             Level = ParseOrDefault(AppSettings["Logger:Level"], LoggingLevel.INFO);
             EnableAutoCleanUp = ParseOrDefault(AppSettings["Logger:EnableAutoCleanUp"], true);
             FileRetentionCount = ParseOrDefault(AppSettings["Logger:FileRetentionCount"], 100);
-            EnableRollingLogsBySize = ParseOrDefault(AppSettings["Logger:EnableRollingsLogsBySize"], true);
+            EnableRollingLogsBySize = ParseOrDefault(AppSettings["Logger:EnableRollingLogsBySize"], true);
             RollingLogsFileSizeLimitInMB = ParseOrDefault(AppSettings["Logger:RollingLogsFileSizeLimitInMB"], 5L);
             EnableAsyncLogging = ParseOrDefault(AppSettings["Logger:EnableAsyncLogging"], false);
             OverwriteLog = ParseOrDefault(AppSettings["Logger:OverWriteLog"], false);
-            FileName = ParseOrDefault(AppSettings["Logger:FileName"], "Log-" + DateTime.Now.ToString("yyyyMMddThhmmssZzz") + ".json");
+            FileName = ParseOrDefault(AppSettings["Logger:FileName"], "Log-" + DateTime.Now.ToString("yyyyMMddTHHmmssZzz") + ".json");
 
             // A missing key gives an empty string, which parses to an empty hook list.
             string hooksValue = ParseOrDefault(AppSettings["Logger:Hooks"], string.Empty);

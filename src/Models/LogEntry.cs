@@ -41,7 +41,7 @@ namespace Lleap.Common.Logger.Models
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return HashCode.Combine(SpecVersion, Source, Id, SessionId);
         }
     }
 }

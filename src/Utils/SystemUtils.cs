@@ -106,7 +106,7 @@ namespace Lleap.Common.Logger.Utils
 
             // When the target lies inside the source, only top-level files are taken, so the
             // target's own contents are not copied into themselves.
-            SearchOption searchStrategy = recursivelyCopy && !targetDir.Contains(sourceDir)
+            SearchOption searchStrategy = recursivelyCopy && !(targetDir + Path.DirectorySeparatorChar).Contains(sourceDir + Path.DirectorySeparatorChar)
                 ? SearchOption.AllDirectories
                 : SearchOption.TopDirectoryOnly;
 
@@ -128,7 +128,7 @@ namespace Lleap.Common.Logger.Utils
                         // failing.
                         if (!overwrite && File.Exists(targetFilePath))
                         {
-                            targetFileName = GetFileName(file, targetDir, prependWith, overwrite);
+                            targetFileName = GetFileName(file, outputDir, prependWith, overwrite);
                             targetFilePath = Path.Combine(outputDir, targetFileName);
 
                             DecryptAndCopy(file, targetFilePath, decryptBeforeCopying, overwrite);
@@ -153,21 +153,21 @@ namespace Lleap.Common.Logger.Utils
 
         /// <summary>
         /// With overwrite, "a.json" and prefix "x_" gives "x_a.json". Otherwise the count of files
-        /// matching "a*.json" is added, e.g. two matches give "x_a (2).json".
+        /// matching "x_a*.json" is added, e.g. two matches give "x_a (2).json".
         /// </summary>
         private static string GetFileName(string currentFilePath, string targetDir, string prependWith = "",
             bool overwrite = true)
         {
             var fileInfo = new FileInfo(currentFilePath);
             var extension = fileInfo.Extension;
-            var currentFileName = string.IsNullOrEmpty(extension) ? fileInfo.Name : fileInfo.Name.Replace(extension, string.Empty);
+            var currentFileName = string.IsNullOrEmpty(extension) ? fileInfo.Name : Path.GetFileNameWithoutExtension(fileInfo.Name);
 
             if (overwrite)
             {
                 return string.IsNullOrEmpty(prependWith) ? currentFileName + extension : prependWith + currentFileName + extension;
             }
             
-            var searchFilter = currentFileName + "*" + extension;
+            var searchFilter = prependWith + currentFileName + "*" + extension;
             var existingSimilarFiles = Directory.GetFiles(targetDir, searchFilter, SearchOption.TopDirectoryOnly);
             var targetFileName = string.Format("{0} ({1}){2}", currentFileName, existingSimilarFiles.Length, extension);
             return string.IsNullOrEmpty(prependWith) ? targetFileName : prependWith + targetFileName;
@@ -185,7 +185,7 @@ namespace Lleap.Common.Logger.Utils
                     // int for the read.
                     long length = decryptStream.Length;
                     byte[] bytes = new byte[length];
-                    decryptStream.Read(bytes, 0, (int)length);
+                    decryptStream.ReadExactly(bytes, 0, (int)length);
                     File.WriteAllBytes(target, bytes);
                 }
             }
@@ -204,7 +204,7 @@ namespace Lleap.Common.Logger.Utils
             {
                 // Returning when the target is inside the source stops the recursion from walking
                 // into its own copy.
-                if (string.IsNullOrEmpty(sourceDir) || targetDir.Contains(sourceDir))
+                if (string.IsNullOrEmpty(sourceDir) || (targetDir + Path.DirectorySeparatorChar).Contains(Path.TrimEndingDirectorySeparator(sourceDir) + Path.DirectorySeparatorChar))
                 {
                     return;
                 }
@@ -310,13 +310,13 @@ namespace Lleap.Common.Logger.Utils
             }
 
             string parentDir = Path.GetDirectoryName(targetZipFile);
-            // With force, the zip's parent folder is deleted and recreated, so anything else in it
-            // is lost and the source must not lie inside it. The fresh folder also means the zip
-            // never already exists.
-            CreateDirectory(parentDir, true);
+            // The zip's parent folder is created if missing and keeps its other files; only an
+            // earlier zip of the same name is replaced.
+            CreateDirectory(parentDir);
 
             try
             {
+                File.Delete(targetZipFile);
                 ZipFile.CreateFromDirectory(sourceDirPath, targetZipFile);
             }
             catch (Exception e)
@@ -340,8 +340,8 @@ namespace Lleap.Common.Logger.Utils
             {
                 string wmiQueryString =
                     $"SELECT ExecutablePath, ProcessID FROM Win32_Process";
-                var searcher = new ManagementObjectSearcher(wmiQueryString);
-                var results = searcher.Get();
+                using var searcher = new ManagementObjectSearcher(wmiQueryString);
+                using var results = searcher.Get();
                 foreach (ManagementObject result in results)
                 {
                     var id = result["ProcessID"];

@@ -86,17 +86,20 @@ public class LogCollectorTests : IDisposable
     }
 
     [Fact]
-    public void CollectLogsAsynchronouslyDropsLargeFilesAndZipsToTheOutArgument()
+    public void CollectLogsAsynchronouslyDropsLargeFilesAndZipsToTheOutArgumentDespiteAFailingType()
     {
         var megabyte = new string('x', 1024 * 1024);
         Plant(Path.Combine(SimulationLogs, $"small_{id}.log"));
         Plant(Path.Combine(SimulationLogs, $"large_{id}.log"), megabyte);
         Plant(Path.Combine(NetworkLogs, $"large_{id}.log"), megabyte);
         var zipPath = Path.Combine(output, "out", "report.zip");
+        Plant(Path.Combine(output, "out", "other.txt"));
 
         new LogCollectorServiceFactory(new TestCommandLine("example", $"-out:{zipPath}")).LogCollector(output, 1)
-            .CollectLogs(new List<LogType> { LogType.CLIENT, LogType.SERVER }, true);
+            .CollectLogs(new List<LogType> { LogType.CLIENT, LogType.SERVER, (LogType)99 }, true);
 
+        Assert.True(File.Exists(Path.Combine(output, "out", "other.txt")));
+        Assert.False(Directory.Exists(Constants.TEMP_DIRECTORY_FOR_GATHERING_LOGS));
         var content = ZipContent(zipPath);
         Assert.Contains($"CLIENT/small_{id}.log", content.Keys);
         Assert.Contains($"SERVER/Zalrevel Simulation_ServerLogssmall_{id}.log", content.Keys);
@@ -108,6 +111,7 @@ public class LogCollectorTests : IDisposable
     [Fact]
     public void ATypeAskedTwiceIsCollectedOnceIntoTheDefaultOutput()
     {
+        SystemUtils.DeleteDirectory(Constants.DEFAULT_OUTPUT_FOR_COLLECTED_LOGS);
         Plant(Path.Combine(Temp, $"{id}Install.txt"));
         var types = new List<LogType> { LogType.INSTALLATION, LogType.INSTALLATION };
         var service = new LogCollectorServiceFactory(new TestCommandLine()).LogCollector(null, null, 2, false);

@@ -146,7 +146,7 @@ public class LoggerTests : IDisposable
             ["Logger:ApplicationName"] = "Settings",
             ["Logger:Level"] = "warn",
             ["Logger:FileRetentionCount"] = "many",
-            ["Logger:EnableRollingsLogsBySize"] = "false",
+            ["Logger:EnableRollingLogsBySize"] = "false",
             ["Logger:Hooks"] = "HEADER_HOOK,ENCRYPTION_HOOK",
         });
 

@@ -17,7 +17,7 @@ namespace Lleap.Common.Logger.LogCollector.LogCollectors
     private static readonly IList<string> EVENT_LOGS = new List<string>
     {
       Path.Combine(Constants.SYSTEM_ROOT_PATH, "Sysnative", "Config"),
-      Path.Combine(Constants.SYSTEM_ROOT_PATH, "Sysnative", "winevnt", "Logs"),
+      Path.Combine(Constants.SYSTEM_ROOT_PATH, "Sysnative", "winevt", "Logs"),
     };
 
     public void CollectLogs(string destinationPath)

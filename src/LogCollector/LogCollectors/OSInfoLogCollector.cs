@@ -29,8 +29,8 @@ namespace Lleap.Common.Logger.LogCollector.LogCollectors
 
       var logger = Lleap.Common.Logger.LoggerFactory.Logger(config);
 
-      var osQuery = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem");
-      var collection = osQuery.Get();
+      using var osQuery = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem");
+      using var collection = osQuery.Get();
       var info = new OSInfo();
 
       // Each object overwrites every field, so when WMI returns several, the last one wins; with

@@ -29,9 +29,10 @@ namespace Lleap.Common.Logger.LogCollector.LogCollectors
 
             // Win32_ComputerSystem normally yields one instance; if several came back, the last
             // one's values would win.
-            ManagementObjectSearcher searcher = new("SELECT * FROM Win32_ComputerSystem");
+            using ManagementObjectSearcher searcher = new("SELECT * FROM Win32_ComputerSystem");
+            using ManagementObjectCollection collection = searcher.Get();
             SystemInfo info = new();
-            foreach (ManagementObject os in searcher.Get())
+            foreach (ManagementObject os in collection)
             {
                 // Any property may be missing or null, leaving that field null rather than failing
                 // the collection.
