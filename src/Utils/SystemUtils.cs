@@ -106,7 +106,8 @@ namespace Lleap.Common.Logger.Utils
 
             // When the target lies inside the source, only top-level files are taken, so the
             // target's own contents are not copied into themselves.
-            SearchOption searchStrategy = recursivelyCopy && !(targetDir + Path.DirectorySeparatorChar).Contains(sourceDir + Path.DirectorySeparatorChar)
+            SearchOption searchStrategy = recursivelyCopy
+                && !(targetDir + Path.DirectorySeparatorChar).Contains(sourceDir + Path.DirectorySeparatorChar)
                 ? SearchOption.AllDirectories
                 : SearchOption.TopDirectoryOnly;
 
@@ -204,7 +205,8 @@ namespace Lleap.Common.Logger.Utils
             {
                 // Returning when the target is inside the source stops the recursion from walking
                 // into its own copy.
-                if (string.IsNullOrEmpty(sourceDir) || (targetDir + Path.DirectorySeparatorChar).Contains(Path.TrimEndingDirectorySeparator(sourceDir) + Path.DirectorySeparatorChar))
+                if (string.IsNullOrEmpty(sourceDir) || (targetDir + Path.DirectorySeparatorChar)
+                    .Contains(Path.TrimEndingDirectorySeparator(sourceDir) + Path.DirectorySeparatorChar))
                 {
                     return;
                 }
