@@ -17,9 +17,6 @@ namespace Lleap.Common.Logger
 
         public static readonly string TEMP_DIRECTORY_FOR_LOG_COLLECTOR = Path.Combine(Path.GetTempPath(), "Zalrevel LogCollector");
         public static readonly string TEMP_DIRECTORY_FOR_GATHERING_LOGS = Path.Combine(Path.GetTempPath(), "Zalrevel Gathered Logs");
-        /// <summary>
-        /// A folder of its own: zipping deletes and recreates the zip's parent folder.
-        /// </summary>
         public static readonly string DEFAULT_OUTPUT_FOR_COLLECTED_LOGS = Path.Combine(Path.GetTempPath(), "Zalrevel Collected Logs");
 
         public static long GET_BYTES_FROM_MB(long MB) => MB * 1024 * 1024;
