@@ -170,10 +170,8 @@ namespace Lleap.Common.Logger.LogCollector
       // while zipping starts.
       try
       {
-        var waitAllTasks =
-          Task.WaitAll(tasks.ToArray(), 180000);
-        if (!waitAllTasks)
-          Logger.Warn($"Failed to complete tasks in {180000}");
+        if (!Task.WaitAll(tasks.ToArray(), 180000))
+          Logger.Warn("Failed to complete tasks in 180000");
       }
       catch (AggregateException e)
       {

@@ -344,7 +344,7 @@ namespace Lleap.Common.Logger.Utils
                     $"SELECT ExecutablePath, ProcessID FROM Win32_Process";
                 using var searcher = new ManagementObjectSearcher(wmiQueryString);
                 using var results = searcher.Get();
-                foreach (ManagementObject result in results)
+                foreach (var result in results)
                 {
                     var id = result["ProcessID"];
                     var obj = result["ExecutablePath"];

@@ -35,10 +35,8 @@ namespace Lleap.Common.Logger.LogCollector.LogCollectors
 
       // Each object overwrites every field, so when WMI returns several, the last one wins; with
       // none, the defaults are logged.
-      foreach (var o in collection)
+      foreach (var osObj in collection)
       {
-        var osObj = (ManagementObject) o;
-
         // Convert.ToUInt32 turns a missing value, null, into 0.
         info.CountryCode = Convert.ToUInt32(osObj.Properties["CountryCode"].Value);
         info.DataExecutionPrevention_Available = Convert.ToBoolean(osObj.Properties["DataExecutionPrevention_Available"].Value);

@@ -14,11 +14,11 @@ namespace Lleap.Common.Logger.Utils.Models
     public class OSInfo
     {
         public string OSPlatform => Environment.OSVersion.Platform.ToString();
-        public string OSVersion => Environment.OSVersion.VersionString.ToString();
+        public string OSVersion => Environment.OSVersion.VersionString;
         /// <summary>
         /// StandardName is the non-daylight name, even while daylight time is in effect.
         /// </summary>
-        public string OSTimeZone => TimeZoneInfo.Local.StandardName.ToString();
+        public string OSTimeZone => TimeZoneInfo.Local.StandardName;
         /// <summary>
         /// This is the calling thread's culture, which can differ from OSLanguage, the installed UI
         /// culture.
