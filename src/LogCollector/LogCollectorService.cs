@@ -221,8 +221,8 @@ namespace Lleap.Common.Logger.LogCollector
 
           var fileInfo = new FileInfo(file);
           var currentFileSize = fileInfo.Length;
-          var maxFileSize = Constants.GET_BYTES_FROM_MB(fileSizeInMBs);
-          if (currentFileSize < maxFileSize) continue;
+          var maxFileSizeInBytes = Constants.GET_BYTES_FROM_MB(fileSizeInMBs);
+          if (currentFileSize < maxFileSizeInBytes) continue;
 
           // Any exception here ends the scan, so files after the failing one keep their size.
           File.Delete(file);

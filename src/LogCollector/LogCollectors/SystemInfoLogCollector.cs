@@ -32,14 +32,14 @@ namespace Lleap.Common.Logger.LogCollector.LogCollectors
             using ManagementObjectSearcher searcher = new("SELECT * FROM Win32_ComputerSystem");
             using ManagementObjectCollection collection = searcher.Get();
             SystemInfo info = new();
-            foreach (ManagementObject os in collection)
+            foreach (var computerSystem in collection)
             {
                 // Any property may be missing or null, leaving that field null rather than failing
                 // the collection.
-                info.Name = os?.Properties["Name"]?.Value?.ToString();
-                info.Manufacturer = os?.Properties["Manufacturer"]?.Value?.ToString();
-                info.Model = os?.Properties["Model"]?.Value?.ToString();
-                info.SKU = os?.Properties["SystemSKUNumber"]?.Value?.ToString();
+                info.Name = computerSystem?.Properties["Name"]?.Value?.ToString();
+                info.Manufacturer = computerSystem?.Properties["Manufacturer"]?.Value?.ToString();
+                info.Model = computerSystem?.Properties["Model"]?.Value?.ToString();
+                info.SKU = computerSystem?.Properties["SystemSKUNumber"]?.Value?.ToString();
             }
             logger.Info("SYSTEM.INFO", null, info);
             // The logger is disposed before copying so its file is flushed to the temporary
